@@ -97,8 +97,9 @@ public class EnemyAI : MonoBehaviour
 			pc.isDead = true;
 		}
 		
-		// Once spotted, if the player turns off the nightvision, the monster will self destroy
-		if(spotted == true && pv.nightVision == false)
+		// Once spotted, if the player turns off the nightvision, the monster will self destroy;
+		// the death sequence turns it off too, and still needs the monster
+		if(spotted == true && pv.nightVision == false && pc.isDead == false)
 		{
 			DestroySelf();
 		}

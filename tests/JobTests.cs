@@ -306,6 +306,11 @@ public class JobTests
 		Assert.True (player.audio.volume < 1);
 		Do ("wait 2");
 		Assert.Equal ("Death_Screen", Application.loadedLevelName);
+		// A spotted enemy stays for the whole sequence, though death turns the device off.
+		enemy = SpawnEnemy ("look 100 0 -320");
+		status = Do ("look 100 1 320", "wait 0.8 Mouse1", "goto 100 1 314", "wait 0.6 Mouse1");
+		Assert.Contains ("monster_hit, death", status);
+		Assert.Same (enemy, Tagged ("Enemy"));
 	}
 
 	[Fact]
