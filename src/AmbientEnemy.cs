@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Linq;
 
 /// <summary>
 /// Spawns one enemy at a time at the spawn point furthest from the player once any point is
@@ -44,7 +45,7 @@ public class AmbientEnemy : MonoBehaviour
 	{
 		// Nothing happens until at least one entry of pv.capturedPoints is true and the scene has
 		// objects tagged "EnemySpawn".
-		if(spawnLocations.Length != 0 && (System.Linq.Enumerable.Contains(pv.capturedPoints, true)))
+		if(spawnLocations.Length != 0 && pv.capturedPoints.Contains(true))
 		{
 			EnemySpawn();
 		}
