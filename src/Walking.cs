@@ -56,10 +56,10 @@ public class Walking : MonoBehaviour
 	bool GroundCheck ()
 	{
 		RaycastHit hit;
-		Ray curseRay = new Ray (gameObject.transform.position, Vector3.down);
+		Ray groundRay = new Ray (gameObject.transform.position, Vector3.down);
 
 		//use a raycast to determine whether the playercontroller is grounded or not.
-		if (Physics.Raycast (curseRay, out hit, 1.2f)) {
+		if (Physics.Raycast (groundRay, out hit, 1.2f)) {
 			return true;
 		} else {
 			return false;
