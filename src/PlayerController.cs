@@ -218,20 +218,20 @@ public class PlayerController : MonoBehaviour
 					// Undoes the camera MouseLook disabled during the turning phase.
 					Camera.main.GetComponent<MouseLook>().enabled = true;
 
-					GameObject cubeModel = GameObject.FindGameObjectWithTag("PLD");
-					cubeModel.GetComponent<Animator>().enabled = false;
+					GameObject pldObject = GameObject.FindGameObjectWithTag("PLD");
+					pldObject.GetComponent<Animator>().enabled = false;
 
-					cubeModel.AddComponent<BoxCollider>();
-					cubeModel.AddComponent<Rigidbody>();
-					cubeModel.rigidbody.AddForce(Vector3.up * 10);
-					cubeModel.rigidbody.AddForce(Vector3.left * 100);
+					pldObject.AddComponent<BoxCollider>();
+					pldObject.AddComponent<Rigidbody>();
+					pldObject.rigidbody.AddForce(Vector3.up * 10);
+					pldObject.rigidbody.AddForce(Vector3.left * 100);
 					
 					// A tall, thin collider (0.5 × 2 × 0.5) lets the body topple once the
 					// Rigidbody is added.
-					BoxCollider temp = this.gameObject.AddComponent<BoxCollider>();
+					BoxCollider bodyCollider = this.gameObject.AddComponent<BoxCollider>();
 					visuals.PlayerDmgFX();
 					
-					temp.size = new Vector3(0.5f, 2f, 0.5f);
+					bodyCollider.size = new Vector3(0.5f, 2f, 0.5f);
 					this.gameObject.AddComponent<Rigidbody>();
 					
 					this.rigidbody.AddForce(Vector3.up * 150);
