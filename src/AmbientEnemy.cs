@@ -92,18 +92,18 @@ public class AmbientEnemy : MonoBehaviour
 	// Finds which spawn point is furthest from the player
 	void SpawnDistances()
 	{
-		foreach (var spawns in spawnLocations)
+		foreach (var spawnPoint in spawnLocations)
 		{
 			// The result carries over between calls; only the first call seeds it with the first
 			// spawn point.
 			if(furthestSpawnToPlayer == null)
 			{
-				furthestSpawnToPlayer = spawns;
+				furthestSpawnToPlayer = spawnPoint;
 			}
 			
-			if(Vector3.Distance(player.transform.position, spawns.transform.position) > Vector3.Distance(player.transform.position, furthestSpawnToPlayer.transform.position))
+			if(Vector3.Distance(player.transform.position, spawnPoint.transform.position) > Vector3.Distance(player.transform.position, furthestSpawnToPlayer.transform.position))
 			{
-				furthestSpawnToPlayer = spawns;
+				furthestSpawnToPlayer = spawnPoint;
 			}
 		}
 	}
