@@ -104,12 +104,12 @@ public class EnemyAI : MonoBehaviour
 			DestroySelf();
 		}
 
-		RaycastHit rch;
+		RaycastHit hit;
 
 		var ray = new Ray(Camera.main.transform.position, Camera.main.transform.forward);
 
 		// We send a ray from the camera, and if it doesn't hit the player and the distance is 300 or greater, we move the enemy closer
-		if(Physics.Raycast(ray, out rch, Mathf.Infinity) && rch.collider.gameObject.tag != "Player" && distanceToPlayer >= 300)
+		if(Physics.Raycast(ray, out hit, Mathf.Infinity) && hit.collider.gameObject.tag != "Player" && distanceToPlayer >= 300)
 		{
 			enemyController.MoveEnemy();
 		}
